@@ -1,0 +1,4 @@
+namespace CrashSceneInvestigator
+{
+    public delegate void InvestigationDelegate(object sender, InvestigationEventArgs e);
+}
