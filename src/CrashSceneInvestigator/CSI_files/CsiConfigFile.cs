@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Logging;
-using EVBEDEX_Persist;
+using OSL_Logging;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.CSI_files
 {

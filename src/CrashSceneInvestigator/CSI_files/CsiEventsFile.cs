@@ -5,8 +5,8 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Logging;
-using EVBEDEX_Persist;
+using OSL_Logging;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.CSI_files
 {

@@ -1,6 +1,6 @@
 using System.IO;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Persist;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.CSI_files
 {

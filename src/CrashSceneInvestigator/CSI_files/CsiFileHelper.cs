@@ -3,20 +3,20 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Logging;
+using OSL_Logging;
 
 namespace CrashSceneInvestigator.CSI_files
 {
     public class CsiFileHelper
     {
-        public static string EvbedexCommonRootPath = MakePath(Environment.SpecialFolder.CommonApplicationData, @"Lorrovik");
+        public static string OslCommonRootPath = MakePath(Environment.SpecialFolder.CommonApplicationData, @"Lorrovik");
         public static string OclCommonRootPath = MakePath(Environment.SpecialFolder.CommonApplicationData, @"Objective");
-        public static string EvbedexRootPath = MakePath(Environment.SpecialFolder.ApplicationData, @"Lorrovik");
+        public static string OslRootPath = MakePath(Environment.SpecialFolder.ApplicationData, @"Lorrovik");
         public static string OclRootPath = MakePath(Environment.SpecialFolder.ApplicationData, @"Objective");
 
         public static string MakePath(Environment.SpecialFolder specialFolder, string relativePath)
         {
-            return Path.Combine(Environment.GetFolderPath(specialFolder), relativePath);
+            return Path.Combine(Environment.GetFolderPath(specialFolder), relativePath.Replace('\\', Path.DirectorySeparatorChar));
         }
 
         public static List<string> FindFiles(string folderPath, string fileNamePattern)

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Logging;
-using EVBEDEX_Persist;
+using OSL_Logging;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.CSI_files
 {
@@ -21,9 +21,9 @@ namespace CrashSceneInvestigator.CSI_files
         public static void FindFiles(Notifier notifier, List<string> foundPaths, List<ICsiFile> csiFiles)
         {
             var dataFiles = new CsiFileListFile(LorrovikProduct.UnknownProduct, "Data files.txt", false);
-            foreach (string path in CsiFileHelper.FindFiles(CsiFileHelper.EvbedexRootPath, "*"))
+            foreach (string path in CsiFileHelper.FindFiles(CsiFileHelper.OslRootPath, "*"))
                 AddIfNewFile(foundPaths, path, dataFiles);
-            foreach (string path in CsiFileHelper.FindFiles(CsiFileHelper.EvbedexCommonRootPath, "*"))
+            foreach (string path in CsiFileHelper.FindFiles(CsiFileHelper.OslCommonRootPath, "*"))
                 AddIfNewFile(foundPaths, path, dataFiles);
             foreach (string path in CsiFileHelper.FindFiles(CsiFileHelper.OclRootPath, "*"))
                 AddIfNewFile(foundPaths, path, dataFiles);

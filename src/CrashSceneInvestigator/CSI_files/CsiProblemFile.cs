@@ -3,14 +3,14 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using CrashSceneInvestigator.Products;
-using EVBEDEX_Logging;
-using EVBEDEX_Persist;
+using OSL_Logging;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.CSI_files
 {
     internal class CsiProblemFile : ICsiFile
     {
-        private static readonly Regex ProblemFileRegex = new Regex(@"\\([^\\]+)\\([^\\]*)_files\\[^\\]+$");
+        private static readonly Regex ProblemFileRegex = new Regex(@"[\\/]([^\\/]+)[\\/]([^\\/]*)_files[\\/][^\\/]+$");
         private readonly string _filePath;
         private readonly LorrovikProduct _product;
         private readonly ProductModule _module;
@@ -20,7 +20,7 @@ namespace CrashSceneInvestigator.CSI_files
         {
             notifier.TellActivity("Searching ...");
             int count = foundPaths.Count;
-            foreach (string path in CsiFileHelper.FindFiles(ProblemFileRegex, CsiFileHelper.EvbedexCommonRootPath, "*"))
+            foreach (string path in CsiFileHelper.FindFiles(ProblemFileRegex, CsiFileHelper.OslCommonRootPath, "*"))
                 AddIfNewFile(foundPaths, csiFiles, path);
             foreach (string path in CsiFileHelper.FindFiles(ProblemFileRegex, CsiFileHelper.OclCommonRootPath, "*"))
                 AddIfNewFile(foundPaths, csiFiles, path);

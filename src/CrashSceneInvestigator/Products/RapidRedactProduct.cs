@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using CrashSceneInvestigator.CSI_files;
 using Microsoft.Win32;
-using EVBEDEX_Persist;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.Products
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CrashSceneInvestigator.CSI_files;
 using Microsoft.Win32;
-using EVBEDEX_Persist;
+using OSL_Persist;
 
 namespace CrashSceneInvestigator.Products
 {

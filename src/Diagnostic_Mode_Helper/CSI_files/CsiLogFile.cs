@@ -11,7 +11,7 @@ namespace CrashSceneInvestigator.CSI_files
 {
     class CsiLogFile : ICsiFile
     {
-        private static readonly Regex LogFileRegex = new Regex(@"\\([^\\]+)\\([^\\]*)_logs\\[^\\]+\.log");
+        private static readonly Regex LogFileRegex = new Regex(@"[\\/]([^\\/]+)[\\/]([^\\/]*)_logs[\\/][^\\/]+\.log");
 
         public static void FindFiles(Notifier notifier, List<string> foundPaths, List<ICsiFile> csiFiles)
         {

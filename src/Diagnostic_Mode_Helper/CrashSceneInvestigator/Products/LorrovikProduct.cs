@@ -372,7 +372,7 @@ namespace CrashSceneInvestigator.Products
 			//    @"\\<productName>\\.*(?:ini|xml)"
 			// E.g.:
 			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\.*(?:ini|xml)"
-			return new Regex(String.Format("\\\\{0}\\\\.*(?:ini|xml)", Regex.Escape(productName)));
+			return new Regex(String.Format("[\\\\/]{0}[\\\\/].*(?:ini|xml)", Regex.Escape(productName)));
 		}
 
 		private Regex MakeRegex(string productName, string moduleName)
@@ -383,7 +383,7 @@ namespace CrashSceneInvestigator.Products
 			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\CAPWIN\\[^\\]+\.(?:ini|xml)"
 			return new Regex(
 				String.Format(
-					"\\\\{0}\\\\{1}\\\\[^\\\\]+\\.(?:ini|xml)", 
+					"[\\\\/]{0}[\\\\/]{1}[\\\\/][^\\\\/]+\\.(?:ini|xml)", 
 					Regex.Escape(productName), 
 					Regex.Escape(moduleName)));
 		}
