@@ -37,7 +37,7 @@ namespace CrashSceneInvestigator
             _findEvents = findEvents;
         }
 
-        public string Run()
+        public void Run()
         {
             var foundPaths = new List<string>();
             var csiFiles = new List<ICsiFile>();
@@ -74,7 +74,6 @@ namespace CrashSceneInvestigator
                 }
             }
             _notifier.PostMessage("", archivePath);
-            return archivePath;
         }
     }
 }
