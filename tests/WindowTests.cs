@@ -41,16 +41,19 @@ namespace CSI.Tests
         {
             string intro = null;
             int iconWidth = 0;
+            string regPathText = null;
             int exitCode = RunAndAnswer(new[] { "--help" }, form =>
             {
                 intro = form.Controls["introLabel"].Text;
                 iconWidth = form.Icon.Width;
+                regPathText = form.Controls["regPathDescriptionLabel"].Text;
                 form.Close();
             });
 
             Assert.Equal(0, exitCode);
             Assert.StartsWith("Diagnostic Mode Helper gathers log files (Dev. build at ", intro);
             Assert.Equal(16, iconWidth); // the program's own icon, not Mono's 32 pixel default
+            Assert.StartsWith("Raise logging level while in diagnostic mode (/l)", regPathText);
         }
 
         [Theory]

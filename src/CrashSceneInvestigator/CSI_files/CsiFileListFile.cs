@@ -14,9 +14,9 @@ namespace CrashSceneInvestigator.CSI_files
 
         private readonly bool _condensed;
         private readonly List<string> _dataFilePaths;
-        private readonly DateTime _startOfDay = DateTime.Now.Date;
-        private readonly DateTime _startOfMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-        private readonly DateTime _startOfYear = new DateTime(DateTime.Now.Year, 1, 1);
+        private readonly DateTime _startOfDay = DateTime.Now.Date.ToUniversalTime();
+        private readonly DateTime _startOfMonth = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).ToUniversalTime();
+        private readonly DateTime _startOfYear = new DateTime(DateTime.Now.Year, 1, 1).ToUniversalTime();
 
         public static void FindFiles(Notifier notifier, List<string> foundPaths, List<ICsiFile> csiFiles)
         {

@@ -94,7 +94,7 @@ namespace CrashSceneInvestigator.CSI_files
             {
                 return filePath;
             }
-            return filePath.Substring(basePath.Length+1);
+            return filePath.Substring(basePath.Length).TrimStart(Path.DirectorySeparatorChar);
         }
     }
 }

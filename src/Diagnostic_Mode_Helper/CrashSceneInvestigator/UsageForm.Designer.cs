@@ -107,7 +107,7 @@ namespace CrashSceneInvestigator
 			this.regPathDescriptionLabel.Name = "regPathDescriptionLabel";
 			this.regPathDescriptionLabel.Size = new System.Drawing.Size(397, 39);
 			this.regPathDescriptionLabel.TabIndex = 7;
-			this.regPathDescriptionLabel.Text = "Raise logging level while in diagnostic mode (l)\r\npath is the registry path to the logging level value\r\nNo effect unless run in diagnostic mode with --diagnostic";
+			this.regPathDescriptionLabel.Text = "Raise logging level while in diagnostic mode (/l)\r\npath is the registry path to the logging level value\r\nNo effect unless run in diagnostic mode with --diagnostic";
 			// 
 			// eventsLabel
 			// 

@@ -172,7 +172,7 @@ namespace CrashSceneInvestigator.Products
 			if (!module.Equals(modulesByName[aliasCanonical]))
 			{
 				throw new ArgumentException(
-					"Failed to make module alias, \"{0}\" refers to an existing module", "alias");
+					String.Format("Failed to make module alias, \"{0}\" refers to an existing module", alias), "alias");
 			}
 		}
 
@@ -369,21 +369,21 @@ namespace CrashSceneInvestigator.Products
 		private Regex MakeRegex(string productName)
 		{
 			// Generates... 
-			//    @"\\<productName>\\.*(?:ini|xml)"
+			//    @"\\<productName>\\.*(?:ini|xml|config)"
 			// E.g.:
-			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\.*(?:ini|xml)"
-			return new Regex(String.Format("[\\\\/]{0}[\\\\/].*(?:ini|xml)", Regex.Escape(productName)));
+			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\.*(?:ini|xml|config)"
+			return new Regex(String.Format("[\\\\/]{0}[\\\\/].*(?:ini|xml|config)", Regex.Escape(productName)));
 		}
 
 		private Regex MakeRegex(string productName, string moduleName)
 		{
 			// Generates... 
-			//    @"\\<productName>\\<moduleName>\\[^\\]+\.(?:ini|xml)"
+			//    @"\\<productName>\\<moduleName>\\[^\\]+\.(?:ini|xml|config)"
 			// E.g.:
-			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\CAPWIN\\[^\\]+\.(?:ini|xml)"
+			//    @"\\TRAPEZE CAPTURE FOR RENBEVIA ECM SP3\\CAPWIN\\[^\\]+\.(?:ini|xml|config)"
 			return new Regex(
 				String.Format(
-					"[\\\\/]{0}[\\\\/]{1}[\\\\/][^\\\\/]+\\.(?:ini|xml)", 
+					"[\\\\/]{0}[\\\\/]{1}[\\\\/][^\\\\/]+\\.(?:ini|xml|config)", 
 					Regex.Escape(productName), 
 					Regex.Escape(moduleName)));
 		}
