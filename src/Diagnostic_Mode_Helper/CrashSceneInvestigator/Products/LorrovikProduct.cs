@@ -295,7 +295,7 @@ namespace CrashSceneInvestigator.Products
 		private static void Add(LorrovikProduct product)
 		{
 			string canonicalName = MakeCanonicalName(product.Name);
-			productsByName.Add(canonicalName, product);
+			productsByName[canonicalName] = product;
 		}
 
 		private void GatherConfigFiles(
