@@ -19,23 +19,23 @@ namespace CrashSceneInvestigator.CSI_files
         public static void FindFiles(Notifier notifier, List<string> foundPaths, List<ICsiFile> csiFiles)
         {
             notifier.TellActivity("Searching ...");
-            int count = foundPaths.Count;
+            int oldCount = foundPaths.Count;
             foreach (string path in CsiFileHelper.FindFiles(ProblemFileRegex, CsiFileHelper.OslCommonRootPath, "*"))
                 AddIfNewFile(foundPaths, csiFiles, path);
             foreach (string path in CsiFileHelper.FindFiles(ProblemFileRegex, CsiFileHelper.OclCommonRootPath, "*"))
                 AddIfNewFile(foundPaths, csiFiles, path);
-            int updatedCount = foundPaths.Count - count;
+            int newCount = foundPaths.Count - oldCount;
 
-            switch (updatedCount)
+            switch (newCount)
             {
                 case 0:
                     Logger.LogMessage(LoggingLevels.DEBUG, "Found 0 problem files");
                     break;
                 case 1:
-                    notifier.PostMessage("", string.Format("Found {0} problem file", updatedCount));
+                    notifier.PostMessage("", string.Format("Found {0} problem file", newCount));
                     break;
                 default:
-                    notifier.PostMessage("", string.Format("Found {0} problem files", updatedCount));
+                    notifier.PostMessage("", string.Format("Found {0} problem files", newCount));
                     break;
             }
         }

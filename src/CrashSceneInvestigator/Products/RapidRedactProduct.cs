@@ -33,12 +33,12 @@ namespace CrashSceneInvestigator.Products
         private void CountReportingDataFiles(Notifier notifier, List<string> foundPaths, List<ICsiFile> csiFiles)
         {
             var file = new CsiFileListFile(this, "Reporting data files.txt", true);
-            string safePath = CsiFileHelper.MakePath(Environment.SpecialFolder.ApplicationData,
-                                                     @"Lorrovik\Objective Redact\Reporting data");
-            CountFiles(safePath, "*.xml", file, foundPaths);
-            string redactPath = CsiFileHelper.MakePath(Environment.SpecialFolder.ApplicationData,
-                                                       @"Objective\Objective Redact\Reporting data");
-            CountFiles(redactPath, "*.xml", file, foundPaths);
+            string lorrovikPath = CsiFileHelper.MakePath(Environment.SpecialFolder.ApplicationData,
+                                                         @"Lorrovik\Objective Redact\Reporting data");
+            CountFiles(lorrovikPath, "*.xml", file, foundPaths);
+            string objectivePath = CsiFileHelper.MakePath(Environment.SpecialFolder.ApplicationData,
+                                                          @"Objective\Objective Redact\Reporting data");
+            CountFiles(objectivePath, "*.xml", file, foundPaths);
             PostCount(notifier, file.Count, "reporting data files", "reporting data file");
             if (file.Count > 0)
                 csiFiles.Add(file);

@@ -28,10 +28,10 @@ namespace CrashSceneInvestigator.CSI_files
             tempFileHelper.DeleteFile(path);
         }
 
-        private CsiRegistryFile(RegistryKey rootKey, string archivepath)
+        private CsiRegistryFile(RegistryKey rootKey, string archivePath)
         {
             this.rootKey = rootKey;
-            this.archivePath = archivepath;
+            this.archivePath = archivePath;
         }
 
         private string WriteFile(RegistryKey rootKey, TempFileHelper tempFileHelper)

@@ -24,22 +24,22 @@ namespace CrashSceneInvestigator.Products
 		{
 			get
 			{
-				Assembly executingAssembly  = Assembly.GetCallingAssembly();
-				Version  assemblyVersion    = executingAssembly.GetName().Version;
-				FileInfo assemblyFileInfo   = new FileInfo(executingAssembly.Location);
+				Assembly callingAssembly    = Assembly.GetCallingAssembly();
+				Version  assemblyVersion    = callingAssembly.GetName().Version;
+				FileInfo assemblyFileInfo   = new FileInfo(callingAssembly.Location);
 				DateTime assemblyLinkerTime = assemblyFileInfo.LastWriteTime;
 
 				string release = String.Format("Version {0}.{1,2:00}",
 				                                assemblyVersion.Major, assemblyVersion.Minor);
-				string nearAlpha = String.Format("Version {0}.{1,2:00}.{2} Beta",
-				                                 assemblyVersion.Major, assemblyVersion.Minor,
-				                                 assemblyVersion.Revision);
+				string beta = String.Format("Version {0}.{1,2:00}.{2} Beta",
+				                            assemblyVersion.Major, assemblyVersion.Minor,
+				                            assemblyVersion.Revision);
 				string alpha = String.Format("Version {0}.{1,2:00}.{2} Alpha",
 				                             assemblyVersion.Major, assemblyVersion.Minor,
 				                             assemblyVersion.Revision);
-				string bogus = String.Format("Dev. build at {0}", assemblyLinkerTime);
+				string devBuild = String.Format("Dev. build at {0}", assemblyLinkerTime);
 
-				return bogus;
+				return devBuild;
 			}
 		}
 
