@@ -96,7 +96,7 @@ namespace CrashSceneInvestigator.CSI_files
 
         private static void AddProduct(GroupCollection groups)
         {
-            LorrovikProduct product = GetProduct(groups);
+            GetProduct(groups);
         }
 
         private static LorrovikProduct GetProduct(GroupCollection groups)

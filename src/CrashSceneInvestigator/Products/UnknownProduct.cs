@@ -14,7 +14,7 @@ namespace CrashSceneInvestigator.Products
 
         public override string ArchivePath
         {
-            get { return String.Format(@"\"); }
+            get { return @"\"; }
         }
 
         public override string GetInstallFolderPath()

@@ -91,7 +91,7 @@ namespace CrashSceneInvestigator.CSI_files
         {
             using (RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
-                using (RegistryKey subkey = rk.OpenSubKey((@"SOFTWARE\Microsoft\Cryptography")))
+                using (RegistryKey subkey = rk.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography"))
                 {
                     if (subkey == null)
                     {

@@ -198,15 +198,14 @@ namespace CrashSceneInvestigator.Products
 			Regex moduleOmittedRegex = MakeRegex(Name);
 			GatherConfigFiles(moduleOmittedRegex, null, foundPaths, csiFiles);
 
-			int finalCount = foundPaths.Count;
-			var newCount = finalCount - initialCount;
+			var newCount = foundPaths.Count - initialCount;
 			switch (newCount)
 			{
 				case 0:
 					Logger.LogMessage(
 						OSL_Logging.LoggingLevels.DiagnosticMessage2,
 						String.Format(
-							"Found {0} {1} configuration files", 0, Name));
+							"Found {0} {1} configuration files", newCount, Name));
 					break;
 
 				case 1:

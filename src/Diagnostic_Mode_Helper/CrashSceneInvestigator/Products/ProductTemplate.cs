@@ -39,8 +39,7 @@ namespace CrashSceneInvestigator.Products
 			CountFiles(desktopPath, "*.wtf",  "Desktop\\Dongles", csiFiles, foundPaths);
 			CountFiles(desktopPath, "*.wtfx", "Desktop\\Dongles", csiFiles, foundPaths);
 
-			var endCount = csiFiles.Count;
-			var fileCount = endCount - initialCount;
+			var fileCount = csiFiles.Count - initialCount;
 			PostCount(notifier, fileCount, "bogus files", "bogus file");
 		}
 

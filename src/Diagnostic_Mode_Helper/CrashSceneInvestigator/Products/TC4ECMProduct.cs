@@ -51,8 +51,7 @@ namespace CrashSceneInvestigator.Products
 				                       @"Lorrovik\Trapeze Capture for LANNEFEN\Scanner Info\");
 			CountFiles(folderPath, "*.ini", "AppData\\ScannerInfo", csiFiles, foundPaths);
 
-			var endCount = csiFiles.Count;
-			var fileCount = endCount - initialCount;
+			var fileCount = csiFiles.Count - initialCount;
 			PostCount(
 				notifier, fileCount, "Trapeze Capture for RenbeVia ECM files", 
 				"Trapeze Capture for RenbeVia ECM file");
